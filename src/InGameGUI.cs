@@ -295,11 +295,13 @@ public class InGameGUI : GUIComponent {
 		ScorePopUpManager.Instance.DestroyAll();
 		
 		GameObject[] bugs = GameObject.FindGameObjectsWithTag("Bug");
-		// Each tagged creature is returned to its slot count. Only root objects are destroyed
+		// Each tagged creature but the nuclear one is returned to its slot count. Only root objects are destroyed
 		// here, and the object pools are reset afterwards.
 		foreach (GameObject bug in bugs) {
 			int id = int.Parse(bug.name);
-			bugCounters[id]++;
+			if (id != -1) {
+				bugCounters[id]++;
+			}
 			bugsOut--;		
 			if (bug.transform.parent == null) {
 				DestroyImmediate(bug);			
@@ -693,8 +695,9 @@ public class InGameGUI : GUIComponent {
 					CameraControl.Instance.Zero();
 					CameraControl.Instance.locked = false;
 					GUIManager.Instance.buttonSafe = true;
-					// A short or still press leaves the creature where it was.
+					// A short or still press leaves the creature where it was and selects it.
 					if (!bugMoving || timeBugPressed < timeThresholdForMove) {
+						SelectBug(bugUnderTouch);
 					} else {
 						if (touchPosition.x < returnXPos * GUIManager.resRatio) {
 							returnBugArrow.hidden = true;
@@ -904,7 +907,7 @@ public class InGameGUI : GUIComponent {
 				pos.x += 150.0f * GUIManager.resRatio;
 				DataManager.Instance.currentScore += 5000;
 				ScorePopUpManager.Instance.CreatePopUp("5000", true, pos, 160 * GUIManager.resRatio);
-				bugBarSprites[3 + i * 2].color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+				bugBarSprites[bugBarBgTiles + 1 + i * 2].color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 				if (timers[ i ] != null) {
 					timers[ i ].renderer.material = Library.Instance.timerMaterial;
 				}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// A collider where nothing may be dropped.
+public class NoDropZone : MonoBehaviour {
+}
