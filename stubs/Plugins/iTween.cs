@@ -49,10 +49,15 @@ public class iTween : MonoBehaviour {
 		Launch(target, "rotate", args, new Vector3(0, 0, z), new Vector3(0, 0, z + 360 * (float)args["z"]));
 	}
 
+	// A tween asked again with the same keys and values leaves the running one be.
 	static void Launch(GameObject target, string kind, Hashtable args, Vector3 from, Vector3 to) {
 		foreach (Component c in target.components.ToArray()) {
-			if (c is iTween && ((iTween)c).kind == kind) {
-				DestroyImmediate(c);
+			iTween running = c as iTween;
+			if (running != null && running.kind == kind) {
+				if (Same(running.args, args)) {
+					return;
+				}
+				DestroyImmediate(running);
 			}
 		}
 		iTween tween = target.AddComponent<iTween>();
@@ -73,6 +78,15 @@ public class iTween : MonoBehaviour {
 		if (args.Contains("elasticamplitude")) {
 			tween.amplitude = (float)args["elasticamplitude"];
 		}
+	}
+
+	static bool Same(Hashtable a, Hashtable b) {
+		foreach (DictionaryEntry pair in a) {
+			if (!Equals(pair.Value, b[pair.Key])) {
+				return false;
+			}
+		}
+		return a.Count == b.Count;
 	}
 
 	// Under ignoretimescale the tween counts real time, so it runs while the game's time is frozen.
