@@ -295,8 +295,8 @@ public class InGameGUI : GUIComponent {
 		ScorePopUpManager.Instance.DestroyAll();
 		
 		GameObject[] bugs = GameObject.FindGameObjectsWithTag("Bug");
-		// Each tagged creature but the nuclear one is returned to its slot count. Only root objects are destroyed
-		// here, and the object pools are reset afterwards.
+		// Each tagged creature but the nuclear one ("-1") is returned to its slot count. Only root
+		// objects are destroyed here, and the object pools are reset afterwards.
 		foreach (GameObject bug in bugs) {
 			int id = int.Parse(bug.name);
 			if (id != -1) {

@@ -6,7 +6,6 @@ using System.IO;
 
 namespace UnityEngine {
 	public class Camera : Component {
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 
 		// The enabled camera tagged MainCamera.
@@ -52,13 +51,12 @@ namespace UnityEngine {
 		public Collider collider;
 	}
 
-	// Every collider is an axis-aligned box: size scaled by the object, about its centre.
+	// Every collider is an axis-aligned box: size scaled by the object, about its position.
 	public class Collider : Component {
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		internal Vector3 Min { get { return transform.position + center - Half; } }
-		internal Vector3 Max { get { return transform.position + center + Half; } }
+		internal Vector3 Min { get { return transform.position - Half; } }
+		internal Vector3 Max { get { return transform.position + Half; } }
 		Vector3 Half { get { Vector3 s = Vector3.Scale(transform.lossyScale, size) * 0.5f; return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)); } }
 	}
 
