@@ -33,6 +33,11 @@ public class Bug : MonoBehaviour {
 				DestroyImmediate(block.gameObject);
 			}
 		}
+		// A nuclear creature is used up when its blast goes off.
+		if (bugType == LevelData.BugTypes.Nuclear) {
+			PlayerPrefs.SetInt("NuclearBugs", PlayerPrefs.GetInt("NuclearBugs") - 1);
+			PlayerPrefs.Save();
+		}
 		Destroy(gameObject);
 	}
 }

@@ -552,9 +552,12 @@ public class InGameGUI : GUIComponent {
 							noEntrySign.hidden = true;
 							currentBugInHand.transform.position = lastSafeMovePosition;					
 							bugInHand = false;							
-							// The nuclear creature is never counted here because this branch uses
-							// bugSelectedId directly.
-							bugCounters[bugSelectedId]--;
+							// The nuclear creature ("-1") is not counted in bugCounters.
+							if (bugSelectedId == -1) {
+								specialBugOut = true;
+							} else {
+								bugCounters[bugSelectedId]--;
+							}
 							bugsOut++;
 							RefreshCounters();
 							SetLayerRecursively(currentBugInHand, LayerMask.NameToLayer("Default"));

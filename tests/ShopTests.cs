@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -91,11 +92,16 @@ public class ShopTests : GameTest {
 		Run("down 300 400", "wait 0.3", "move 60 400", "up");
 		Assert.Empty(Bugs());
 		Assert.DoesNotContain("dimmed", Shown("bugbar_toad.png"));
-		Run("down 43 55", "move 200 400", "move 300 400", "up");
+		Run("down 43 55", "move 200 614", "move 307 614", "up");
+		Assert.Equal(200, Camera.main.WorldToScreenPoint(Bugs().Single().transform.position).x, 1);
+		Assert.EndsWith("dimmed", Shown("bugbar_toad.png"));
 		Pause();
 		Run("tap 452 384");
 		Wait(0.1f);
 		Assert.Empty(Bugs());
 		Assert.DoesNotContain("dimmed", Shown("bugbar_toad.png"));
+		Run("down 43 55", "move 200 400", "move 300 400", "up", "tap 944 62");
+		Wait(4);
+		Assert.Equal(4, PlayerPrefs.GetInt("NuclearBugs"));
 	}
 }
