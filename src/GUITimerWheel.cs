@@ -119,13 +119,12 @@ public class GUITimerWheel : GUIComponent
 		else
 			timeTxt.clientTransform.localPosition = new Vector3(0,-(wheelBg.height * 0.5f + timeTxt.height *0.5f), 1);
 		
+		holder.position = new Vector3(bagPos.x, -(Screen.height - bagPos.y), 0);
+		
 		if(!timeTxt.hidden)
 		{
 			timeTxt.transform();
 		}
-		
-		
-		holder.position = new Vector3(bagPos.x, -(Screen.height - bagPos.y), 0);
 		
 		wheelBg.transform();
 		
