@@ -18,20 +18,20 @@ public class GUITimerWheel : GUIComponent
 		
 		Vector3 pos = target.position;
 		pos.z = 0;
-		Vector3 bagPos = Camera.main.WorldToScreenPoint(pos);
+		Vector3 bugPos = Camera.main.WorldToScreenPoint(pos);
 		
 		
 		
 		holder = new GameObject("Timer Wheel Container").transform;
 		// The holder's y is the screen y less the screen height, so (0,0) sits at the top-left and
 		// y runs negative downward; GetBounds adds Screen.height back.
-		holder.position = new Vector3(bagPos.x, -(Screen.height - bagPos.y), 0);
+		holder.position = new Vector3(bugPos.x, -(Screen.height - bugPos.y), 0);
 		
 		// One step per half time unit: 3.2 gives floor(6.4) = 6 steps, a handle at -135 degrees
 		// and six lit pieces.
-		int timerAngle = Mathf.FloorToInt(initTimer * 2f);
+		int timerStep = Mathf.FloorToInt(initTimer * 2f);
 		
-		Vector2 actualPos = new Vector2((Screen.width * 0.5f - bagPos.x) / GUIManager.resRatio, -(Screen.height * 0.5f - bagPos.y) / GUIManager.resRatio);
+		Vector2 actualPos = new Vector2((Screen.width * 0.5f - bugPos.x) / GUIManager.resRatio, -(Screen.height * 0.5f - bugPos.y) / GUIManager.resRatio);
 		
 		handle = GUIManager.Instance.AddAlignedSprite(GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -actualPos + new Vector2(7, 40), 206, 184, 16, 87, 1);
 		handle.SetOrigin(GUISprite.Origin.Bottom, false);
@@ -71,21 +71,21 @@ public class GUITimerWheel : GUIComponent
 
 		// The label atlas has 9 rows of 66 px per 154 px column; step 10 reads column 1, row 1, at
 		// (861, 66).
-		int tx = 707 + Mathf.FloorToInt(timerAngle/9f) * 154;
-		int ty = 66 * (timerAngle % 9);
+		int tx = 707 + Mathf.FloorToInt(timerStep/9f) * 154;
+		int ty = 66 * (timerStep % 9);
 
 
 		timeTxt.SetOrigin(GUISprite.Origin.Center, false);
 		timeTxt.clientTransform.parent = holder;
 
-		if(bagPos.y < -Screen.height * 0.5f)
+		if(bugPos.y < -Screen.height * 0.5f)
 			timeTxt.clientTransform.localPosition = new Vector3(0, wheelBg.height * 0.5f + timeTxt.height *0.5f, 1);
 		else
 			timeTxt.clientTransform.localPosition = new Vector3(0,-(wheelBg.height * 0.5f + timeTxt.height *0.5f), 1);
 
 		timeTxt.uvFrame = new UVRect(tx, ty, 154, 66, GUIManager.Instance.textureSizes[0]);
 
-		handle.clientTransform.rotation = Quaternion.Euler(0, 0, -22.5f * timerAngle);
+		handle.clientTransform.rotation = Quaternion.Euler(0, 0, -22.5f * timerStep);
 		
 		handle.transform();
 		handle.hidden = true;
@@ -103,7 +103,7 @@ public class GUITimerWheel : GUIComponent
 			ready = true;
 			for(int i = 0; i < pieces.Length; i ++)
 			{
-				pieces[i].hidden = (i < Mathf.FloorToInt(initialTime * 2f)) ? false : true;
+				pieces[i].hidden = i >= Mathf.FloorToInt(initialTime * 2f);
 			}
 		}
 	}
@@ -112,14 +112,14 @@ public class GUITimerWheel : GUIComponent
 	{
 		Vector3 pos = target.position;
 		pos.z = 0;
-		Vector3 bagPos = Camera.main.WorldToScreenPoint(pos);
+		Vector3 bugPos = Camera.main.WorldToScreenPoint(pos);
 		
-		if(bagPos.y < Screen.height * 0.5f)		
+		if(bugPos.y < Screen.height * 0.5f)		
 			timeTxt.clientTransform.localPosition = new Vector3(0, wheelBg.height * 0.5f + timeTxt.height *0.5f, 1);
 		else
 			timeTxt.clientTransform.localPosition = new Vector3(0,-(wheelBg.height * 0.5f + timeTxt.height *0.5f), 1);
 		
-		holder.position = new Vector3(bagPos.x, -(Screen.height - bagPos.y), 0);
+		holder.position = new Vector3(bugPos.x, -(Screen.height - bugPos.y), 0);
 		
 		if(!timeTxt.hidden)
 		{
@@ -225,13 +225,13 @@ public class GUITimerWheel : GUIComponent
 			// the 1 degree slack lights a piece once the handle has nearly reached its start.
 			float current = (360f - handle.clientTransform.eulerAngles.z) % 360;
 			
-			bool prevVis = pieces[i].hidden;
+			bool prevHidden = pieces[i].hidden;
 			
 			pieces[i].hidden = prev > current - 1;	
 			
 			// A tick plays each time a piece changes visibility, so a sweep across several pieces
 			// ticks once for each.
-			if(prevVis != pieces[i].hidden)
+			if(prevHidden != pieces[i].hidden)
 			{
 				SoundManager.Instance.audio.PlayOneShot(SoundManager.Instance.tickSound, 5);
 			}
