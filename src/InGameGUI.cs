@@ -106,7 +106,7 @@ public class InGameGUI : GUIComponent {
 		Rect bgFrame = bgInfo.frame;
 		// Enough background tiles to cover the taller of the real screen and the design
 		// resolution, rounded up so no gap is left at the bottom.
-		bugBarBgTiles = Mathf.CeilToInt(Mathf.Max((float)Screen.height, GUIManager.Instance.designResolution.y) / bgFrame.height);
+		bugBarBgTiles = Mathf.CeilToInt(Mathf.Max(Screen.height, GUIManager.Instance.designResolution.y) / bgFrame.height);
 		// Layout of bugBarSprites: background tiles first, then one button and one icon per bar
 		// slot. With the nuclear entry there are also a button, a toad icon and one sprite per
 		// digit of the stored count at the end.
@@ -482,7 +482,7 @@ public class InGameGUI : GUIComponent {
 			}
 		}		
 		if (bugInHand) {			
-			Vector3 touchPosition = (Vector3)DualInput.GetPosition(0);
+			Vector3 touchPosition = DualInput.GetPosition(0);
 			Vector2 orgDragPos = DualInput.GetPosition(0) + new Vector2(0.0f, yTouchOffset);
 			Vector3 dragPos = Camera.main.ScreenToWorldPoint(orgDragPos);
 			
@@ -622,7 +622,7 @@ public class InGameGUI : GUIComponent {
 			}
 			
 			if (bugUnderTouch != null) {				
-				Vector3 touchPosition = (Vector3)DualInput.GetPosition(0);
+				Vector3 touchPosition = DualInput.GetPosition(0);
 				Vector3 dragPos = Camera.main.ScreenToWorldPoint(touchPosition);
 							
 				dragPos.z = -0.1f;
@@ -725,7 +725,7 @@ public class InGameGUI : GUIComponent {
 		
 		// Bug selected
 		if (selectedBug != null) {
-			Vector3 touchPosition = (Vector3)DualInput.GetPosition(0);
+			Vector3 touchPosition = DualInput.GetPosition(0);
 			// A press inside the timer wheel adjusts it. A press anywhere else closes the wheel.
 			if (DualInput.GetInputDown(0)) {
 				if (timerWheel.GetBounds().Contains(touchPosition)) {
@@ -845,7 +845,7 @@ public class InGameGUI : GUIComponent {
 		// This clears the saved free spot, so a new creature with no free position seen yet is
 		// discarded when dropped on a blocked spot.
 		lastSafeMovePosition = Vector3.zero;				
-		if ((bool)selectedBug) {
+		if (selectedBug) {
 			DeselectBug();
 		}
 		spawningABug = true;
