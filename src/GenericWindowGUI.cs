@@ -76,14 +76,14 @@ public class GenericWindowGUI : GUIComponent
 			sButton.clientTransform.localScale = Vector3.zero;
 			sButton.transform();
 
-			GUISprite button = GUIManager.Instance.AddSprite("icon_cancel.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -2, new Vector2(-buttonOffset, 115));
-			button.SetOrigin(GUISprite.Origin.Center);
-			button.clientTransform.localScale = Vector3.zero;
-			button.transform();
+			GUISprite icon = GUIManager.Instance.AddSprite("icon_cancel.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -2, new Vector2(-buttonOffset, 115));
+			icon.SetOrigin(GUISprite.Origin.Center);
+			icon.clientTransform.localScale = Vector3.zero;
+			icon.transform();
 
 			// Only the button tweens name ReadyToClose on completion. The icon tweens just scale.
 			iTween.ScaleTo(sButton.clientTransform.gameObject, iTween.Hash("sprite", sButton, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true, "oncomplete", "ReadyToClose", "oncompletetarget", this.gameObject));
-			iTween.ScaleTo(button.clientTransform.gameObject, iTween.Hash("sprite", button, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true));
+			iTween.ScaleTo(icon.clientTransform.gameObject, iTween.Hash("sprite", icon, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true));
 			
 			
 			GUISpriteButton sButton2 = (GUISpriteButton)GUIManager.Instance.AddSprite("button_yellow.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -1, new Vector2(buttonOffset, 115), GUIManager.SpriteType.Button, string.Empty);
@@ -93,13 +93,13 @@ public class GenericWindowGUI : GUIComponent
 			sButton2.clientTransform.localScale = Vector3.zero;
 			sButton2.transform();
 
-			GUISprite button2 = GUIManager.Instance.AddSprite("icon_agree.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -2, new Vector2(buttonOffset, 115));
-			button2.SetOrigin(GUISprite.Origin.Center);
-			button2.clientTransform.localScale = Vector3.zero;
-			button2.transform();
+			GUISprite icon2 = GUIManager.Instance.AddSprite("icon_agree.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -2, new Vector2(buttonOffset, 115));
+			icon2.SetOrigin(GUISprite.Origin.Center);
+			icon2.clientTransform.localScale = Vector3.zero;
+			icon2.transform();
 
 			iTween.ScaleTo(sButton2.clientTransform.gameObject, iTween.Hash("sprite", sButton2, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true, "oncomplete", "ReadyToClose", "oncompletetarget", this.gameObject));
-			iTween.ScaleTo(button2.clientTransform.gameObject, iTween.Hash("sprite", button2, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true));
+			iTween.ScaleTo(icon2.clientTransform.gameObject, iTween.Hash("sprite", icon2, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true));
 		
 		}
 		else
@@ -110,13 +110,13 @@ public class GenericWindowGUI : GUIComponent
 			sButton.clientTransform.localScale = Vector3.zero;
 			sButton.transform();
 
-			GUISprite button = GUIManager.Instance.AddSprite("icon_play.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -2, new Vector2(0, 115));
-			button.SetOrigin(GUISprite.Origin.Center);
-			button.clientTransform.localScale = Vector3.zero;
-			button.transform();
+			GUISprite icon = GUIManager.Instance.AddSprite("icon_play.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, -2, new Vector2(0, 115));
+			icon.SetOrigin(GUISprite.Origin.Center);
+			icon.clientTransform.localScale = Vector3.zero;
+			icon.transform();
 
 			iTween.ScaleTo(sButton.clientTransform.gameObject, iTween.Hash("sprite", sButton, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true, "oncomplete", "ReadyToClose", "oncompletetarget", this.gameObject));
-			iTween.ScaleTo(button.clientTransform.gameObject, iTween.Hash("sprite", button, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true));
+			iTween.ScaleTo(icon.clientTransform.gameObject, iTween.Hash("sprite", icon, "scale", Vector3.one, "time", 0.5f, "easetype", iTween.EaseType.easeOutElastic, "delay", 0.6f, "ignoretimescale", true));
 		}
 		
 		
