@@ -197,12 +197,12 @@ public class InGameGUI : GUIComponent {
 
 		// Nuclear Bugs
 		if (PlayerPrefs.GetInt("NuclearBugs") > 0) {
-			GUISpriteOnOffButton b = (GUISpriteOnOffButton)GUIManager.Instance.AddSprite("blank.png", GUIManager.HAlign.Left, GUIManager.VAlign.Bottom, 12, new Vector2(3, -10.0f), new Vector2(80.0f, 90.0f), GUIManager.SpriteType.OnOffButton);
-			b.actionOn = AddBug;
-			b.name = "nuclear";
+			GUISpriteOnOffButton nuclearButton = (GUISpriteOnOffButton)GUIManager.Instance.AddSprite("blank.png", GUIManager.HAlign.Left, GUIManager.VAlign.Bottom, 12, new Vector2(3, -10.0f), new Vector2(80.0f, 90.0f), GUIManager.SpriteType.OnOffButton);
+			nuclearButton.actionOn = AddBug;
+			nuclearButton.name = "nuclear";
 			// The nuclear button and icon take the last two slots. Digit sprites fill backwards
 			// from Length - 3, one per character of the count.
-			bugBarSprites[bugBarSprites.Length - 2] = b;			
+			bugBarSprites[bugBarSprites.Length - 2] = nuclearButton;			
 			bugBarSprites[bugBarSprites.Length - 1] = GUIManager.Instance.AddSprite("bugbar_toad.png", GUIManager.HAlign.Left, GUIManager.VAlign.Bottom, 11, new Vector2(3, -10.0f));
 			TextField counter = TextManager.Instance.AddAlignedText(1, PlayerPrefs.GetInt("NuclearBugs").ToString(), GUIManager.HAlign.Left, GUIManager.VAlign.Bottom, new Vector2(75.0f, -60), 10, 0.7f);
 			int j = 0;
@@ -793,12 +793,12 @@ public class InGameGUI : GUIComponent {
 	/// Children on the TouchTrigger layer keep their layer, so they can still be hit by the pickup
 	/// raycast.
 	/// </summary>
-	void SetLayerRecursively(GameObject target, int layerMask) {
+	void SetLayerRecursively(GameObject target, int layer) {
 		foreach (Transform child in target.GetComponentsInChildren<Transform>()) {
 			if (child.gameObject.layer == LayerMask.NameToLayer("TouchTrigger")) {
 				 continue;
 			}
-			child.gameObject.layer = layerMask;
+			child.gameObject.layer = layer;
 		} 
 	}
 	
