@@ -150,7 +150,7 @@ public class GUITimerWheel : GUIComponent
 	
 	public Rect GetBounds()
 	{
-		return new Rect(wheelBg.clientTransform.transform.position.x - wheelBg.width * 0.5f, Screen.height + wheelBg.clientTransform.position.y - wheelBg.height * 0.5f, wheelBg.width, wheelBg.height);
+		return new Rect(wheelBg.clientTransform.position.x - wheelBg.width * 0.5f, Screen.height + wheelBg.clientTransform.position.y - wheelBg.height * 0.5f, wheelBg.width, wheelBg.height);
 	}
 	
 	public override void PreDestroy ()
@@ -219,15 +219,15 @@ public class GUITimerWheel : GUIComponent
 		
 		for(int i = 0; i < pieces.Length; i ++)
 		{
-			float prev = 22.5f * (i);
+			float pieceStart = 22.5f * i;
 			
 			// The handle turns by negative z, so 360 minus eulerAngles.z is the clockwise angle;
 			// the 1 degree slack lights a piece once the handle has nearly reached its start.
-			float current = (360f - handle.clientTransform.eulerAngles.z) % 360;
+			float handleAngle = (360f - handle.clientTransform.eulerAngles.z) % 360;
 			
 			bool prevHidden = pieces[i].hidden;
 			
-			pieces[i].hidden = prev > current - 1;	
+			pieces[i].hidden = pieceStart > handleAngle - 1;	
 			
 			// A tick plays each time a piece changes visibility, so a sweep across several pieces
 			// ticks once for each.
@@ -247,11 +247,11 @@ public class GUITimerWheel : GUIComponent
 		
 		for(int i = 0; i < pieces.Length; i ++)
 		{
-			float current = 22.5f * (i + 1);
+			float pieceEnd = 22.5f * (i + 1);
 			
 			// Once the tween ends, visibility comes from the pointer angle rather than the handle,
 			// so pieces settle even if the handle frame lags.
-			pieces[i].hidden = angle < current;	
+			pieces[i].hidden = angle < pieceEnd;	
 		}
 	}
 	
