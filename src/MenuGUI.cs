@@ -28,8 +28,8 @@ public class MenuGUI : GUIComponent {
 		
 		StartCoroutine(MiniClipCheck());
 		
-		GUISpriteButton pb = (GUISpriteButton)GUIManager.Instance.AddSprite("playbutton.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, 2, new Vector2(0,170), GUIManager.SpriteType.Button, string.Empty);
-		pb.action = new GUIButtonTouchUpInside(OnPlayPressed);
+		GUISpriteButton playButton = (GUISpriteButton)GUIManager.Instance.AddSprite("playbutton.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, 2, new Vector2(0,170), GUIManager.SpriteType.Button, string.Empty);
+		playButton.action = new GUIButtonTouchUpInside(OnPlayPressed);
 		
 		optionsButton = (GUISpriteButton)GUIManager.Instance.AddSprite("button_blue_on.png", GUIManager.HAlign.Left, GUIManager.VAlign.Bottom, 2, new Vector2(10,-2), GUIManager.SpriteType.Button, string.Empty);
 		optionsButton.action = new GUIButtonTouchUpInside(ShowOptions);
@@ -54,7 +54,7 @@ public class MenuGUI : GUIComponent {
 		GUIManager.Instance.SwitchView(typeof(OptionsGUI), true);
 	}
 	
-	private void LoadMiniClip(GUISpriteButton guiSpriteButton) {
+	private void LoadMiniClip(GUISpriteButton sender) {
 		Flurry.logEvent("miniclip_pressed");
 		MiniClipAPI.ShowBoard();
 	}
