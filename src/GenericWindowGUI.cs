@@ -29,7 +29,7 @@ public class GenericWindowGUI : GUIComponent
 		box = GUIManager.Instance.AddSprite("generic_window.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, 200);
 		box.SetOrigin(GUISprite.Origin.Center);
 		// The y value is negated so that the box sits at the screen centre in this sprite space.
-		box.clientTransform.transform.position = new Vector3(Screen.width * 0.5f, -Screen.height * 0.5f, 200);
+		box.clientTransform.position = new Vector3(Screen.width * 0.5f, -Screen.height * 0.5f, 200);
 		// Starting from zero scale lets the elastic tween grow the box out of nothing.
 		box.clientTransform.localScale = Vector3.zero;
 		box.transform();
