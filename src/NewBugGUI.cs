@@ -41,7 +41,7 @@ public class NewBugGUI : GUIComponent
 		box = GUIManager.Instance.AddSprite("newbug_bg.png", GUIManager.HAlign.Center, GUIManager.VAlign.Middle, 390);
 		
 		box.SetOrigin(GUISprite.Origin.Center, true);
-		box.clientTransform.gameObject.transform.position = new Vector3(Screen.width * 0.5f, -Screen.height * 0.5f, 390);
+		box.clientTransform.position = new Vector3(Screen.width * 0.5f, -Screen.height * 0.5f, 390);
 		
 		box.clientTransform.localScale = Vector3.zero;
 		box.transform();
