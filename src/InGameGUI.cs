@@ -147,8 +147,8 @@ public class InGameGUI : GUIComponent {
 			GUISpriteOnOffButton button = (GUISpriteOnOffButton)GUIManager.Instance.AddSprite("blank.png", GUIManager.HAlign.Left, GUIManager.VAlign.Top, 13, new Vector2(3, pos), new Vector2(80.0f, 90.0f), GUIManager.SpriteType.OnOffButton);
 			button.actionOn = AddBug;
 			button.name = i.ToString();
-			// Slot i keeps its button at bugBarBgTiles + 2i and its icon at bugBarBgTiles + 2i +
-			// 1. RefreshCounters and AddLeftoverBugs index the array this way.
+			// Slot i keeps its button at bugBarBgTiles + 2i and its icon at bugBarBgTiles + 2i + 1.
+			// RefreshCounters and AddLeftoverBugs index the array this way.
 			bugBarSprites[bugBarBgTiles + i * 2] = button;			
 			switch (LevelData.Instance.bugs[i]) {
 				case LevelData.BugTypes.Ladybug:
@@ -861,8 +861,7 @@ public class InGameGUI : GUIComponent {
 	void SelectBug(GameObject bug) {
 		SoundManager.Instance.ClickSound();
 		// The zoom-out is only applied when the creature's height would otherwise fall outside the
-		// current view. For example, a creature at y = 9 asks for size 5 when the current size is
-		// 4.
+		// current view. For example, a creature at y = 9 asks for size 5 when the current size is 4.
 		if ((bug.transform.position.y + 1.0f) / 2.0f > Camera.main.orthographicSize) {
 			CameraControl.Instance.targetOrthographicSize = (bug.transform.position.y + 1.0f) / 2.0f;
 		}			
